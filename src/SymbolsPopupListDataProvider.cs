@@ -11,6 +11,7 @@ namespace Vector.CANalyzer.Panels
   using Vector.SymbolSelection.Controls;
 
   using Vector.PopupList.Data;
+  using SymbolTypes = Vector.SymbolSelection.Controls.SymbolTypes;
 
   namespace Design
   {
@@ -90,7 +91,7 @@ namespace Vector.CANalyzer.Panels
         Vector.CANalyzer.Panels.Common.ISymbolProviderService pLinkageService = Vector.CANalyzer.Panels.Common.ServiceContainer.Instance().SymbolProviderService;
         if (pLinkageService != null)
         {
-          pLinkageService.ContainConfigDiagnosticFunctionBus(ref hasConfig, ref hasDiagnostic);
+          pLinkageService.ContainConfigDiagnosticFunctionBus(out hasDiagnostic, out hasConfig);
         }
         // No function variables or parameters supported at all?
         if (!hasConfig && ((symbolTypes & Vector.CANalyzer.Panels.Common.SymbolTypes.FunctionVariables) != 0))
