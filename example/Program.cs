@@ -43,7 +43,7 @@ namespace Example
             {
                 foreach (SymbolConfiguration config in list)
                 {
-                    Console.WriteLine("{0} {1} ({2}): {3}", config.SymbolType, config.SymbolName, config.SymbolDataType, config.SerializationString);
+                    Console.WriteLine("{0} {1}: {2}", config.GetType().Name, config.SymbolName, config.SerializationString);
                     DefaultDatabaseSettings settings = provider.GetDefaultDatabaseSettings(config);
                     if (settings != null)
                     {

@@ -390,6 +390,7 @@ namespace Vector.SymbolSelection.Controls
         internal readonly Button mHelp = new Button { Text = "Help" };
         private readonly Button mCancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
         private SymbolTypes mSelectableSymbolTypes;
+        private bool mShowApplyButton;
 
         public SymbolSelectionDialog()
         {
@@ -400,6 +401,7 @@ namespace Vector.SymbolSelection.Controls
             buttons.Controls.AddRange(new Control[] { mHelp, mApply, mCancel, mOk });
             Controls.Add(mList);
             Controls.Add(buttons);
+            mApply.Visible = false;
             AcceptButton = mOk;
             CancelButton = mCancel;
             mOk.Click += delegate
@@ -437,7 +439,15 @@ namespace Vector.SymbolSelection.Controls
         /// <summary>The items chosen by OK or Apply.</summary>
         public IList SelectedItems { get; private set; } = new List<object>();
 
-        public bool ShowApplyButton { get; set; }
+        public bool ShowApplyButton
+        {
+            get { return mShowApplyButton; }
+            set
+            {
+                mShowApplyButton = value;
+                mApply.Visible = value;
+            }
+        }
 
         public void SuspendUpdate()
         {
@@ -452,7 +462,6 @@ namespace Vector.SymbolSelection.Controls
 
         protected override void OnShown(EventArgs e)
         {
-            mApply.Visible = ShowApplyButton;
             mList.MultiSelect = Options.MultiSelect;
             SelectedItems = new List<object>();
             RefillList();

@@ -34,7 +34,7 @@ namespace Vector.CANalyzer.Panels.Common
         {
             get
             {
-                List<object> fields = new List<object> { cSerializationVersion, SymbolType, SymbolName, SymbolDataType, StructName };
+                List<object> fields = new List<object> { cSerializationVersion, (int)SymbolType, SymbolName, (int)SymbolDataType, StructName };
                 fields.AddRange(SerializationFields);
                 return string.Join(";", fields);
             }
@@ -333,7 +333,7 @@ namespace Vector.CANalyzer.Panels.Common
 
         protected override object[] SerializationFields
         {
-            get { return new object[] { NamespaceName, Member, FbType }; }
+            get { return new object[] { NamespaceName, Member, (int)FbType }; }
         }
     }
 
