@@ -24,44 +24,20 @@ namespace Vector.PopupList.Data
         public IList<string> NetworkNames { get; } = new List<string>();
     }
 
-    public class CANdelaDatabase
+    public class CANdelaDatabase : Vector.SymbolSelection.Controls.CANdelaDatabase
     {
-        public string EcuQualifier { get; set; }
-        public string VariantQualifier { get; set; }
-        public string Language { get; set; }
-        public string Path { get; set; }
     }
 
-    public class SysVarDatabase
+    public class SysVarDatabase : Vector.SymbolSelection.Controls.SysVarDatabase
     {
-        public string Path { get; set; }
     }
 
-    public class SymbolListDataSources
+    public class SymbolListDataSources : SymbolDataSources<COMdbLibDatabase>
     {
-        private FunctionBusLibrary mLibrary;
-
-        public IList<COMdbLibDatabase> COMdbLibDatabases { get; } = new List<COMdbLibDatabase>();
-        public IList<CANdelaDatabase> CANdelaDatabases { get; } = new List<CANdelaDatabase>();
-        public IList<SysVarDatabase> SysVarDatabases { get; } = new List<SysVarDatabase>();
-
-        public void AdviseDataSource(FunctionBusLibrary library)
+        internal override void AddDatabaseItems(List<SymbolSelectionItem> items, SelectionSymbolTypes kinds, COMdbLibDatabase database)
         {
-            mLibrary = library;
-        }
-
-        internal List<SymbolSelectionItem> GetItems(SelectionSymbolTypes kinds)
-        {
-            List<SymbolSelectionItem> items = new List<SymbolSelectionItem>();
-            foreach (COMdbLibDatabase db in COMdbLibDatabases)
-            {
-                SymbolItemSource.AddDatabaseItems(items, kinds, db.Path, System.IO.Path.GetFileNameWithoutExtension(db.Path),
-                                                  db.NetworkNames.Count > 0 ? db.NetworkNames[0] : "");
-            }
-            foreach (SysVarDatabase db in SysVarDatabases)
-                SymbolItemSource.AddSysVarItems(items, kinds, db.Path);
-            SymbolItemSource.AddFunctionBusItems(items, kinds, mLibrary);
-            return items;
+            SymbolItemSource.AddDatabaseItems(items, kinds, database.Path, System.IO.Path.GetFileNameWithoutExtension(database.Path),
+                                              database.NetworkNames.Count > 0 ? database.NetworkNames[0] : "");
         }
     }
 

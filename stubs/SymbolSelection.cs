@@ -130,11 +130,12 @@ namespace Vector.SymbolSelection.Controls
         public string Path { get; set; }
     }
 
-    public class SymbolSelectionDataSources
+    /// <summary>The symbol sources: databases, diagnostic descriptions, system variable files and the advised library.</summary>
+    public abstract class SymbolDataSources<TDatabase>
     {
         private FunctionBusLibrary mLibrary;
 
-        public IList<COMdbLibDatabase> COMdbLibDatabases { get; } = new List<COMdbLibDatabase>();
+        public IList<TDatabase> COMdbLibDatabases { get; } = new List<TDatabase>();
         public IList<CANdelaDatabase> CANdelaDatabases { get; } = new List<CANdelaDatabase>();
         public IList<SysVarDatabase> SysVarDatabases { get; } = new List<SysVarDatabase>();
 
@@ -146,15 +147,23 @@ namespace Vector.SymbolSelection.Controls
         internal List<SymbolSelectionItem> GetItems(SymbolTypes kinds)
         {
             List<SymbolSelectionItem> items = new List<SymbolSelectionItem>();
-            foreach (COMdbLibDatabase db in COMdbLibDatabases)
-            {
-                SymbolItemSource.AddDatabaseItems(items, kinds, Vector.CANalyzer.DatabaseUtils.DBLibAccess.GetDatabaseFile(db.Path),
-                                                  db.Alias, db.NetworkNames.FirstOrDefault() ?? "");
-            }
+            foreach (TDatabase db in COMdbLibDatabases)
+                AddDatabaseItems(items, kinds, db);
             foreach (SysVarDatabase db in SysVarDatabases)
                 SymbolItemSource.AddSysVarItems(items, kinds, db.Path);
             SymbolItemSource.AddFunctionBusItems(items, kinds, mLibrary);
             return items;
+        }
+
+        internal abstract void AddDatabaseItems(List<SymbolSelectionItem> items, SymbolTypes kinds, TDatabase database);
+    }
+
+    public class SymbolSelectionDataSources : SymbolDataSources<COMdbLibDatabase>
+    {
+        internal override void AddDatabaseItems(List<SymbolSelectionItem> items, SymbolTypes kinds, COMdbLibDatabase database)
+        {
+            SymbolItemSource.AddDatabaseItems(items, kinds, Vector.CANalyzer.DatabaseUtils.DBLibAccess.GetDatabaseFile(database.Path),
+                                              database.Alias, database.NetworkNames.FirstOrDefault() ?? "");
         }
     }
 
