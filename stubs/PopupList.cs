@@ -34,9 +34,10 @@ namespace Vector.PopupList.Data
 
     public class SymbolListDataSources : SymbolDataSources<COMdbLibDatabase>
     {
-        internal override void AddDatabaseItems(List<SymbolSelectionItem> items, SelectionSymbolTypes kinds, COMdbLibDatabase database)
+        internal override void AddDatabaseItems(List<SymbolSelectionItem> items, SelectionSymbolTypes kinds, SymbolSelectionOptions options,
+                                                COMdbLibDatabase database)
         {
-            SymbolItemSource.AddDatabaseItems(items, kinds, database.Path, System.IO.Path.GetFileNameWithoutExtension(database.Path),
+            SymbolItemSource.AddDatabaseItems(items, kinds, options, database.Path, System.IO.Path.GetFileNameWithoutExtension(database.Path),
                                               database.NetworkNames.Count > 0 ? database.NetworkNames[0] : "");
         }
     }
@@ -87,7 +88,7 @@ namespace Vector.PopupList.Data
         /// <summary>The items of the popup list.</summary>
         public IList<PopupListItem> Items
         {
-            get { return DataSources.GetItems(SelectableSymbolTypes).ConvertAll(i => (PopupListItem)new SymbolListItem(i)); }
+            get { return DataSources.GetItems(SelectableSymbolTypes, Options).ConvertAll(i => (PopupListItem)new SymbolListItem(i)); }
         }
 
         /// <summary>The tooltip of an item, as OnItemToolTipTextNeeded gives it.</summary>

@@ -90,10 +90,13 @@ namespace Vector.SymbolSelection.Controls
         public bool ShowSubCommunicationObjects { get; set; }
         public bool ShowSymbolsWithoutTxNode { get; set; }
         public BusTypes VisibleBusTypes { get; set; } = BusTypes.CAN | BusTypes.LIN | BusTypes.MOST | BusTypes.FlexRay | BusTypes.Algorithmic | BusTypes.ANY_DIAG_BUS;
-        public SignalDataTypes VisibleSignalDataTypes { get; set; }
-        public EnvVarDataTypes VisibleEnvVarDataTypes { get; set; }
-        public SysVarDataTypes VisibleSysVarDataTypes { get; set; }
-        public FunctionBusVEDataTypes VisibleFunctionBusVEDataTypes { get; set; }
+        public SignalDataTypes VisibleSignalDataTypes { get; set; } = SignalDataTypes.Digitial | SignalDataTypes.Float | SignalDataTypes.String | SignalDataTypes.Boolean;
+        public EnvVarDataTypes VisibleEnvVarDataTypes { get; set; } = EnvVarDataTypes.Digitial | EnvVarDataTypes.Float | EnvVarDataTypes.String | EnvVarDataTypes.Physical;
+        public SysVarDataTypes VisibleSysVarDataTypes { get; set; } = SysVarDataTypes.Int | SysVarDataTypes.Long | SysVarDataTypes.Enum | SysVarDataTypes.Double |
+            SysVarDataTypes.String | SysVarDataTypes.Data | SysVarDataTypes.Table | SysVarDataTypes.Bool | SysVarDataTypes.ErrorInfo |
+            SysVarDataTypes.Timestamp | SysVarDataTypes.Health;
+        public FunctionBusVEDataTypes VisibleFunctionBusVEDataTypes { get; set; } = FunctionBusVEDataTypes.Physical | FunctionBusVEDataTypes.Value |
+            FunctionBusVEDataTypes.String | FunctionBusVEDataTypes.Data | FunctionBusVEDataTypes.Enum;
         public DiagnosticsParameterDataTypes VisibleDiagnosticsParameterDataTypes { get; set; }
         public FunctionBusFEPRoles VisibleFunctionBusFEPRoles { get; set; }
         public FunctionBusFEPTypes VisibleFunctionBusFEPTypes { get; set; }
@@ -144,33 +147,37 @@ namespace Vector.SymbolSelection.Controls
             mLibrary = library;
         }
 
-        internal List<SymbolSelectionItem> GetItems(SymbolTypes kinds)
+        /// <summary>The items of the kinds asked for whose data types the masks of the options show.</summary>
+        internal List<SymbolSelectionItem> GetItems(SymbolTypes kinds, SymbolSelectionOptions options)
         {
             List<SymbolSelectionItem> items = new List<SymbolSelectionItem>();
             foreach (TDatabase db in COMdbLibDatabases)
-                AddDatabaseItems(items, kinds, db);
+                AddDatabaseItems(items, kinds, options, db);
             foreach (SysVarDatabase db in SysVarDatabases)
-                SymbolItemSource.AddSysVarItems(items, kinds, db.Path);
-            SymbolItemSource.AddFunctionBusItems(items, kinds, mLibrary);
+                SymbolItemSource.AddSysVarItems(items, kinds, options, db.Path);
+            SymbolItemSource.AddFunctionBusItems(items, kinds, options, mLibrary);
             return items;
         }
 
-        internal abstract void AddDatabaseItems(List<SymbolSelectionItem> items, SymbolTypes kinds, TDatabase database);
+        internal abstract void AddDatabaseItems(List<SymbolSelectionItem> items, SymbolTypes kinds, SymbolSelectionOptions options, TDatabase database);
     }
 
     public class SymbolSelectionDataSources : SymbolDataSources<COMdbLibDatabase>
     {
-        internal override void AddDatabaseItems(List<SymbolSelectionItem> items, SymbolTypes kinds, COMdbLibDatabase database)
+        internal override void AddDatabaseItems(List<SymbolSelectionItem> items, SymbolTypes kinds, SymbolSelectionOptions options, COMdbLibDatabase database)
         {
-            SymbolItemSource.AddDatabaseItems(items, kinds, Vector.CANalyzer.DatabaseUtils.DBLibAccess.GetDatabaseFile(database.Path),
+            SymbolItemSource.AddDatabaseItems(items, kinds, options, Vector.CANalyzer.DatabaseUtils.DBLibAccess.GetDatabaseFile(database.Path),
                                               database.Alias, database.NetworkNames.FirstOrDefault() ?? "");
         }
     }
 
-    /// <summary>Turns the symbols of the files into selection items of the kinds asked for.</summary>
+    /// <summary>
+    /// Turns the symbols of the files into selection items of the kinds asked for. A value is listed when the flag of
+    /// its data type is set in the mask of its kind; a value of no flag (0) is always listed, as HasFlag(0) holds.
+    /// </summary>
     internal static class SymbolItemSource
     {
-        internal static void AddDatabaseItems(List<SymbolSelectionItem> items, SymbolTypes kinds, string path, string databaseName, string networkName)
+        internal static void AddDatabaseItems(List<SymbolSelectionItem> items, SymbolTypes kinds, SymbolSelectionOptions options, string path, string databaseName, string networkName)
         {
             DBNetwork network;
             try
@@ -201,7 +208,8 @@ namespace Vector.SymbolSelection.Controls
                     item.MessageName = frame.Name;
                     item.NodeName = nodeName;
                 }
-                foreach (DBSignal signal in frame.MappedSignals.Where(s => (kinds & SymbolTypes.CAN) != 0))
+                foreach (DBSignal signal in frame.MappedSignals.Cast<DBSignal>().Where(s => (kinds & SymbolTypes.CAN) != 0 &&
+                                                                                                  options.VisibleSignalDataTypes.HasFlag(GetSignalDataType(s.ValueType))))
                 {
                     SymbolSelectionItem item = add(SymbolItemType.Signal, signal.Name, frame.Name + "::" + signal.Name);
                     item.MessageName = frame.Name;
@@ -215,7 +223,8 @@ namespace Vector.SymbolSelection.Controls
             }
             foreach (Node node in network.Nodes.Where(n => (kinds & SymbolTypes.ECU) != 0))
                 add(SymbolItemType.SingleNode, node.Name, node.Name).NodeName = node.Name;
-            foreach (EnvVar envVar in network.Database.EnvVars.Where(e => (kinds & SymbolTypes.EnvironmentVariable) != 0))
+            foreach (EnvVar envVar in network.Database.EnvVars.Where(e => (kinds & SymbolTypes.EnvironmentVariable) != 0 &&
+                                                                                   options.VisibleEnvVarDataTypes.HasFlag(GetEnvVarDataType(e.DataType))))
                 add(SymbolItemType.SingleEnvironmentVariable, envVar.Name, envVar.Name).EnvVarName = envVar.Name;
             if (!(network is EthernetNetwork) || (kinds & SymbolTypes.ServiceSignal) == 0)
                 return;
@@ -255,7 +264,38 @@ namespace Vector.SymbolSelection.Controls
             }
         }
 
-        internal static void AddSysVarItems(List<SymbolSelectionItem> items, SymbolTypes kinds, string path)
+        private static SignalDataTypes GetSignalDataType(RuntimeValueType type)
+        {
+            switch (type)
+            {
+                case RuntimeValueType.RT_Integer:
+                    return SignalDataTypes.Digitial;
+                case RuntimeValueType.RT_Float:
+                case RuntimeValueType.RT_Double:
+                    return SignalDataTypes.Float;
+                case RuntimeValueType.RT_String:
+                    return SignalDataTypes.String;
+                default:
+                    return 0;
+            }
+        }
+
+        private static EnvVarDataTypes GetEnvVarDataType(EnvVarDataType type)
+        {
+            switch (type)
+            {
+                case EnvVarDataType.DT_Integer:
+                    return EnvVarDataTypes.Digitial;
+                case EnvVarDataType.DT_Float:
+                    return EnvVarDataTypes.Float;
+                case EnvVarDataType.DT_String:
+                    return EnvVarDataTypes.String;
+                default:
+                    return 0;
+            }
+        }
+
+        internal static void AddSysVarItems(List<SymbolSelectionItem> items, SymbolTypes kinds, SymbolSelectionOptions options, string path)
         {
             INamespace root;
             try
@@ -267,26 +307,29 @@ namespace Vector.SymbolSelection.Controls
                 return; // a file that cannot be read offers nothing
             }
             if ((kinds & SymbolTypes.SysVar) != 0)
-                AddNamespaceItems(items, (SysVarNamespace)root, (SysVarNamespace)root);
+                AddNamespaceItems(items, options.VisibleSysVarDataTypes, (SysVarNamespace)root, (SysVarNamespace)root);
         }
 
-        private static void AddNamespaceItems(List<SymbolSelectionItem> items, SysVarNamespace root, SysVarNamespace ns)
+        private static void AddNamespaceItems(List<SymbolSelectionItem> items, SysVarDataTypes mask, SysVarNamespace root, SysVarNamespace ns)
         {
             string namespaceName = ns.Path.Replace("/", "::");
             string prefix = namespaceName.Length == 0 ? "" : namespaceName + "::";
             foreach (SysVarElement variable in ns.Variables)
             {
                 bool isArray = variable.DataType == SVDataType.SVDataIntArray || variable.DataType == SVDataType.SVDataDoubleArray;
-                items.Add(new SymbolSelectionItem
-                {
-                    ItemType = isArray ? SymbolItemType.SystemVariableMessage : SymbolItemType.SingleSystemVariable,
-                    Name = variable.Name, FullName = prefix + variable.Name, DatabaseName = namespaceName,
-                    VariableType = GetVariableType(variable)
-                });
+                if (mask.HasFlag(GetSysVarDataType(variable)))
+                    items.Add(new SymbolSelectionItem
+                    {
+                        ItemType = isArray ? SymbolItemType.SystemVariableMessage : SymbolItemType.SingleSystemVariable,
+                        Name = variable.Name, FullName = prefix + variable.Name, DatabaseName = namespaceName,
+                        VariableType = GetVariableType(variable)
+                    });
                 XElement definition = variable.DataType == SVDataType.SVDataStruct ? root.FindStruct(variable.StructDefinition) : null;
                 foreach (XElement memberElement in definition == null ? new XElement[0] : definition.Elements("member").ToArray())
                 {
                     SysVarElement member = new SysVarElement(memberElement);
+                    if (!mask.HasFlag(GetSysVarDataType(member)))
+                        continue;
                     items.Add(new SymbolSelectionItem
                     {
                         ItemType = SymbolItemType.SystemVariableMessage, Name = member.Name,
@@ -296,7 +339,27 @@ namespace Vector.SymbolSelection.Controls
                 }
             }
             foreach (SysVarNamespace sub in ns.Subnamespaces)
-                AddNamespaceItems(items, root, sub);
+                AddNamespaceItems(items, mask, root, sub);
+        }
+
+        private static SysVarDataTypes GetSysVarDataType(SysVarElement element)
+        {
+            switch (element.DataType)
+            {
+                case SVDataType.SVDataInt:
+                    return element.HasValueTable ? SysVarDataTypes.Enum : SysVarDataTypes.Int;
+                case SVDataType.SVDataInt64:
+                    return SysVarDataTypes.Long;
+                case SVDataType.SVDataDouble:
+                case SVDataType.SVDataDoubleArray:
+                    return SysVarDataTypes.Double;
+                case SVDataType.SVDataString:
+                    return SysVarDataTypes.String;
+                case SVDataType.SVDataIntArray:
+                    return SysVarDataTypes.Int;
+                default:
+                    return SysVarDataTypes.Data;
+            }
         }
 
         private static SymbolVariableType GetVariableType(SysVarElement element)
@@ -320,17 +383,36 @@ namespace Vector.SymbolSelection.Controls
         }
 
         /// <summary>The values of the signal ports of the library.</summary>
-        internal static void AddFunctionBusItems(List<SymbolSelectionItem> items, SymbolTypes kinds, FunctionBusLibrary library)
+        internal static void AddFunctionBusItems(List<SymbolSelectionItem> items, SymbolTypes kinds, SymbolSelectionOptions options, FunctionBusLibrary library)
         {
             if (library == null || (kinds & SymbolTypes.FunctionBus_Port) == 0)
                 return;
-            foreach (KeyValuePair<string, IPort> port in library.Ports.Where(p => p.Value.CommunicationObject is ISignal))
+            foreach (KeyValuePair<string, IPort> port in library.Ports.Where(p => p.Value.CommunicationObject is ISignal &&
+                options.VisibleFunctionBusVEDataTypes.HasFlag(GetFunctionBusVEDataType(((ISignal)p.Value.CommunicationObject).DataType))))
             {
                 items.Add(new SymbolSelectionItem
                 {
                     ItemType = SymbolItemType.IFbVus, Name = port.Key.Substring(port.Key.LastIndexOf("::") + 2),
                     FullName = port.Key, FBVEType = SymbolFBVEType.Signal
                 });
+            }
+        }
+
+        private static FunctionBusVEDataTypes GetFunctionBusVEDataType(ISemanticDataType type)
+        {
+            switch (type.Kind)
+            {
+                case DataTypeKind.Integer:
+                    return type.NumericProperties.ImplToPhysEncodings.TextualEncodings.Encodings.Size > 0
+                        ? FunctionBusVEDataTypes.Enum : FunctionBusVEDataTypes.Physical;
+                case DataTypeKind.Float:
+                    return FunctionBusVEDataTypes.Value;
+                case DataTypeKind.String:
+                    return FunctionBusVEDataTypes.String;
+                case DataTypeKind.None:
+                    return 0;
+                default:
+                    return FunctionBusVEDataTypes.Data;
             }
         }
     }
@@ -479,7 +561,7 @@ namespace Vector.SymbolSelection.Controls
 
         private void RefillList()
         {
-            mList.Refill(DataSources.GetItems(SelectableSymbolTypes), Options.ShowNetworkNameColumn);
+            mList.Refill(DataSources.GetItems(SelectableSymbolTypes, Options), Options.ShowNetworkNameColumn);
         }
     }
 
@@ -547,7 +629,7 @@ namespace Vector.SymbolSelection.Controls
 
         private void RefillList()
         {
-            mList.Refill(DataSources.GetItems(SelectableSymbolTypes), Options.ShowNetworkNameColumn);
+            mList.Refill(DataSources.GetItems(SelectableSymbolTypes, Options), Options.ShowNetworkNameColumn);
         }
     }
 }

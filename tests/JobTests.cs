@@ -41,6 +41,7 @@ namespace Tests
         {
             using (Host host = Host.Loaded())
             {
+                List<string> listed = null;
                 List<string> captions = Ui.Run(() => host.Provider.ShowDialog("AnalogGaugeControl", "AnalogGaugeControl",
                                                          Utility.GetSupportedSymbolTypes("AnalogGaugeControl"),
                                                          Utility.GetSupportedSymbolDataTypes("AnalogGaugeControl"), null),
@@ -48,6 +49,7 @@ namespace Tests
                     {
                         SymbolSelectionDialog dialog = (SymbolSelectionDialog)form;
                         dialog.ShowApplyButton = true;
+                        listed = dialog.mList.Items.Cast<ListViewItem>().Select(row => row.Text).ToList();
                         Ui.Choose(dialog.mList, "database::EngineData::EngineSpeed");
                         dialog.mApply.PerformClick();
                         Ui.Choose(dialog.mList, "Engine::Speed");
@@ -57,6 +59,9 @@ namespace Tests
                     });
 
                 Assert.Single(captions);
+                Assert.Contains("database::EngineData::EngineSpeed", listed);
+                Assert.DoesNotContain("database::Trip::Driver", listed);
+                Assert.DoesNotContain("Engine::Label", listed);
                 Assert.Equal(3, host.Chosen.Count);
                 SignalConfiguration signal = Assert.IsType<SignalConfiguration>(host.Chosen[0]);
                 Assert.Equal(new[] { "EngineSpeed", "EngineData", "Engine", "database", "CAN1", "1" },
@@ -181,6 +186,11 @@ namespace Tests
                 SystemVariableConfiguration element = Assert.IsType<SystemVariableConfiguration>(host.Provider.GetSymbolConfigForPopupListItem(samples));
                 Assert.Equal(SymbolDataTypes.Integer, element.SymbolDataType);
                 Assert.Equal(0, element.Index);
+
+                List<string> hexEditorItems = host.Provider.GetPopupListProvider("HexEditorControl", "HexEditorControl").Items
+                                                  .Select(i => ((SymbolListItem)i).SymbolSelectionItem.FullName).ToList();
+                Assert.DoesNotContain("database::EngineData::EngineSpeed", hexEditorItems);
+                Assert.Contains("Engine::Position", hexEditorItems);
             }
         }
 
