@@ -8,6 +8,7 @@ using Vector.SymbolSelection.Controls;
 using Xunit;
 using SymbolDataTypes = Vector.CANalyzer.Panels.Common.SymbolDataTypes;
 using SymbolTypes = Vector.CANalyzer.Panels.Common.SymbolTypes;
+using SelectionSymbolTypes = Vector.SymbolSelection.Controls.SymbolTypes;
 
 namespace Tests
 {
@@ -28,7 +29,12 @@ namespace Tests
                 Assert.True(host.Provider.IsSymbolTypeAvailable(SymbolTypes.DiagnosticParameter));
                 Assert.True(host.Provider.IsSymbolTypeAvailable(SymbolTypes.FunctionBus_Port));
 
+                SymbolListDataProvider common = host.Provider.GetPopupListProvider("AnalogGaugeControl", "AnalogGaugeControl");
+                host.Provider.GetExplorerControl(SymbolTypes.DiagnosticParameter);
                 host.Provider.RemoveDatabases();
+                Assert.Empty(host.Provider.GetNetworks());
+                Assert.Empty(common.DataSources.CANdelaDatabases);
+                Assert.Equal((SelectionSymbolTypes)0, common.SelectableSymbolTypes & SelectionSymbolTypes.DiagnosticParameter);
                 Assert.False(host.Provider.SymbolExists(signal));
                 Assert.False(host.Provider.SymbolExists(new SystemVariableConfiguration("Speed", "Engine", SymbolDataTypes.Integer, -1)));
                 Assert.False(host.Provider.IsSymbolTypeAvailable(SymbolTypes.DiagnosticParameter));

@@ -79,6 +79,12 @@ namespace Tests
                 Assert.Equal(SymbolDataTypes.Float, host.Provider.GetSysVarMemberSymbolDataType("Engine", "Position", "y", -1));
                 Assert.Equal(SymbolDataTypes.None, host.Provider.GetSysVarMemberSymbolDataType("Engine", "Position", "z", -1));
                 Assert.Equal(SymbolDataTypes.None, host.Provider.GetSysVarMemberSymbolDataType("Engine", "Position", "x", 0));
+                string nested = Path.GetTempFileName();
+                File.WriteAllText(nested, "<systemvariables><namespace name=''><namespace name='Body'><namespace name='Door'/></namespace>" +
+                                          "<namespace name='Door'><variable name='Open' type='int'/></namespace></namespace></systemvariables>");
+                host.AddSysVars(nested);
+                Assert.Equal(SymbolDataTypes.None, host.Provider.GetSysVarSymbolDataType("Body::Door", "Open", -1, out structName));
+                Assert.Equal(SymbolDataTypes.Integer, host.Provider.GetSysVarSymbolDataType("Door", "Open", -1, out structName));
             }
         }
 

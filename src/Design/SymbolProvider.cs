@@ -472,9 +472,7 @@ namespace Vector.CANalyzer.Panels.Design
             get { return mConfigContainsDiagnosticParameters; }
             set
             {
-                // The explorer and popup filters are changed only on a real change of value. This
-                // matters because removal uses XOR, which would switch the type back on if applied
-                // twice.
+                // The explorer and popup filters are changed only on a real change of value.
                 bool configContainsDiagnosticParametersChanged = (value != mConfigContainsDiagnosticParameters);
                 mConfigContainsDiagnosticParameters = value;
                 if (configContainsDiagnosticParametersChanged)
@@ -493,11 +491,11 @@ namespace Vector.CANalyzer.Panels.Design
                         }
                         else
                         {
-                            m_SymbolExplorer.SelectableSymbolTypes ^= SelectionSymbolTypes.DiagnosticParameter;
+                            m_SymbolExplorer.SelectableSymbolTypes &= ~SelectionSymbolTypes.DiagnosticParameter;
                             if (mCommonPopupListDataProvider != null)
-                                mCommonPopupListDataProvider.SelectableSymbolTypes ^= PopupList.Data.SymbolTypes.DiagnosticsParameter;
+                                mCommonPopupListDataProvider.SelectableSymbolTypes &= ~PopupList.Data.SymbolTypes.DiagnosticsParameter;
                             if (mAlwaysAdaptedPopupListDataProvider != null)
-                                mAlwaysAdaptedPopupListDataProvider.SelectableSymbolTypes ^= PopupList.Data.SymbolTypes.DiagnosticsParameter;
+                                mAlwaysAdaptedPopupListDataProvider.SelectableSymbolTypes &= ~PopupList.Data.SymbolTypes.DiagnosticsParameter;
                         }
                     }
                 }
@@ -543,16 +541,16 @@ namespace Vector.CANalyzer.Panels.Design
                         else
                         {
                             m_SymbolSelection.Options.ShowSubCommunicationObjects = false;
-                            m_SymbolExplorer.SelectableSymbolTypes ^= SelectionSymbolTypes.FunctionBus_Port;
-                            m_SymbolExplorer.SelectableSymbolTypes ^= SelectionSymbolTypes.FunctionBus_Method;
+                            m_SymbolExplorer.SelectableSymbolTypes &= ~SelectionSymbolTypes.FunctionBus_Port;
+                            m_SymbolExplorer.SelectableSymbolTypes &= ~SelectionSymbolTypes.FunctionBus_Method;
                             m_SymbolExplorer.Options.ShowSubCommunicationObjects = false;
                             if (mCommonPopupListDataProvider != null)
-                                mCommonPopupListDataProvider.SelectableSymbolTypes ^= PopupList.Data.SymbolTypes.FunctionBus_Port;
+                                mCommonPopupListDataProvider.SelectableSymbolTypes &= ~PopupList.Data.SymbolTypes.FunctionBus_Port;
                             if (mAlwaysAdaptedPopupListDataProvider != null)
-                                mAlwaysAdaptedPopupListDataProvider.SelectableSymbolTypes ^= PopupList.Data.SymbolTypes.FunctionBus_Port;
+                                mAlwaysAdaptedPopupListDataProvider.SelectableSymbolTypes &= ~PopupList.Data.SymbolTypes.FunctionBus_Port;
                             if (mMethodCallPopupListDataProvider != null)
                             {
-                                mMethodCallPopupListDataProvider.SelectableSymbolTypes ^= PopupList.Data.SymbolTypes.FunctionBus_Method;
+                                mMethodCallPopupListDataProvider.SelectableSymbolTypes &= ~PopupList.Data.SymbolTypes.FunctionBus_Method;
                             }
                         }
                     }
@@ -683,6 +681,7 @@ namespace Vector.CANalyzer.Panels.Design
             // Clean up networks.
             m_NetworkChannels.Clear();
             m_DatabaseNetworks.Clear();
+            m_Networks.Clear();
 
             // Clean up diagnostics.
             foreach (KeyValuePair<string, Dictionary<string, SymbolAccess>> refPair in m_DiagnosticsDefinition)
@@ -726,11 +725,13 @@ namespace Vector.CANalyzer.Panels.Design
             if (mCommonPopupListDataProvider != null)
             {
                 mCommonPopupListDataProvider.DataSources.COMdbLibDatabases.Clear();
+                mCommonPopupListDataProvider.DataSources.CANdelaDatabases.Clear();
                 mCommonPopupListDataProvider.DataSources.SysVarDatabases.Clear();
             }
             if (mAlwaysAdaptedPopupListDataProvider != null)
             {
                 mAlwaysAdaptedPopupListDataProvider.DataSources.COMdbLibDatabases.Clear();
+                mAlwaysAdaptedPopupListDataProvider.DataSources.CANdelaDatabases.Clear();
                 mAlwaysAdaptedPopupListDataProvider.DataSources.SysVarDatabases.Clear();
             }
             // Resetting the flags goes through the setters so that the diagnostic and function bus
@@ -1912,20 +1913,19 @@ namespace Vector.CANalyzer.Panels.Design
         }
 
         /// <summary>
-        /// We don't support multiple linear encodings here. In this case we assume offset 1.
+        /// We don't support multiple linear encodings here. In this case we assume offset 0.
         /// </summary>
         /// <param name="dtDecl"></param>
         /// <returns></returns>
         private double GetServiceSignalHeuristicalOffset(IDataTypeDeclaration dtDecl)
         {
-            // Without a linear encoding the offset is taken as 1, not 0. This makes the "offset ==
-            // 0 && factor == 1" check in GetServiceSignalDefaults false for such values, so they
-            // are shown as Float.
+            // Without a linear encoding the offset is taken as 0. With several encodings only the
+            // first one counts.
             if (dtDecl == null ||
                 dtDecl.SignalEncodingAccess == null ||
                 dtDecl.SignalEncodingAccess.LinearEncodingAccess == null ||
                 dtDecl.SignalEncodingAccess.LinearEncodingAccess.LinearEncodings.Count == 0)
-                return 1;
+                return 0;
             return dtDecl.SignalEncodingAccess.LinearEncodingAccess.LinearEncodings[0].Offset;
         }
 
@@ -2030,15 +2030,15 @@ namespace Vector.CANalyzer.Panels.Design
                 {
                     switch (commonDataType.BaseDataType)
                     {
-                        // Unsigned values up to 32 bits and signed values up to 16 bits map to
-                        // Integer. 64-bit types map to LargeUnsignedInteger. Types not listed give
-                        // None.
+                        // Values up to 32 bits map to Integer. 64-bit types map to
+                        // LargeUnsignedInteger. Types not listed give None.
                         case CommonBaseDataType.CDBT_BOOL:
                         case CommonBaseDataType.CDBT_UINT8:
                         case CommonBaseDataType.CDBT_UINT16:
                         case CommonBaseDataType.CDBT_UINT32:
                         case CommonBaseDataType.CDBT_SINT8:
                         case CommonBaseDataType.CDBT_SINT16:
+                        case CommonBaseDataType.CDBT_SINT32:
                             {
                                 return SymbolDataTypes.Integer;
                             }
@@ -3111,9 +3111,8 @@ namespace Vector.CANalyzer.Panels.Design
         {
             ISystemVariable sysVar = null;
 
-            // Consumes namespaceNames from the front during the descent. Since the list is shared,
-            // a branch that fails after a name was removed leaves fewer names for the branches
-            // tried after it.
+            // Each level of the descent gets the names below its own, so a branch that fails leaves
+            // the names of the branches tried after it untouched.
             if (namespaceNames.Count == 0)
             {
                 return null;
@@ -3128,11 +3127,11 @@ namespace Vector.CANalyzer.Panels.Design
             // keep on searching
             else if (ns.Name == namespaceNames[0])
             {
-                namespaceNames.RemoveAt(0); // remove 'our' name
+                List<string> subNamespaceNames = namespaceNames.GetRange(1, namespaceNames.Count - 1); // without 'our' name
                 INamespace[] subResult = ns.Subnamespaces;
                 foreach (INamespace sub in subResult)
                 {
-                    sysVar = FindSysVar(sub, namespaceNames, symbolName);
+                    sysVar = FindSysVar(sub, subNamespaceNames, symbolName);
                     if (sysVar != null)
                         break;
                 }
