@@ -137,10 +137,9 @@ namespace Vector.CANalyzer.Panels
         Options.VisibleFunctionBusVEDataTypes = 0;
         Options.VisibleDiagnosticsParameterDataTypes = 0;
 
-        // The extra AND with the same flag does not change the result; the test passes only when
-        // the Integer bit is set. Integer and EnumValue both add Digitial for signals and
-        // environment variables, and Physical for function-bus values.
-        if (((symbolDataTypes & Vector.CANalyzer.Panels.Common.SymbolDataTypes.Integer) & Vector.CANalyzer.Panels.Common.SymbolDataTypes.Integer) == Vector.CANalyzer.Panels.Common.SymbolDataTypes.Integer)
+        // Integer and EnumValue both add Digitial for signals and environment variables, and
+        // Physical for function-bus values.
+        if ((symbolDataTypes & Vector.CANalyzer.Panels.Common.SymbolDataTypes.Integer) == Vector.CANalyzer.Panels.Common.SymbolDataTypes.Integer)
         {
           Options.VisibleSignalDataTypes |= SignalDataTypes.Digitial;
           Options.VisibleEnvVarDataTypes |= EnvVarDataTypes.Digitial;
@@ -148,7 +147,7 @@ namespace Vector.CANalyzer.Panels
           Options.VisibleFunctionBusVEDataTypes |= FunctionBusVEDataTypes.Physical;
           Options.VisibleDiagnosticsParameterDataTypes |= DiagnosticsParameterDataTypes.Digital;
         }
-        if (((symbolDataTypes & Vector.CANalyzer.Panels.Common.SymbolDataTypes.EnumValue) & Vector.CANalyzer.Panels.Common.SymbolDataTypes.EnumValue) == Vector.CANalyzer.Panels.Common.SymbolDataTypes.EnumValue)
+        if ((symbolDataTypes & Vector.CANalyzer.Panels.Common.SymbolDataTypes.EnumValue) == Vector.CANalyzer.Panels.Common.SymbolDataTypes.EnumValue)
         {
           Options.VisibleSignalDataTypes |= SignalDataTypes.Digitial;
           Options.VisibleEnvVarDataTypes |= EnvVarDataTypes.Digitial;
@@ -156,7 +155,7 @@ namespace Vector.CANalyzer.Panels
           Options.VisibleFunctionBusVEDataTypes |= FunctionBusVEDataTypes.Physical;
           Options.VisibleDiagnosticsParameterDataTypes |= DiagnosticsParameterDataTypes.Enum;
         }
-        if (((symbolDataTypes & Vector.CANalyzer.Panels.Common.SymbolDataTypes.FloatingPoint) & Vector.CANalyzer.Panels.Common.SymbolDataTypes.FloatingPoint) == Vector.CANalyzer.Panels.Common.SymbolDataTypes.FloatingPoint)
+        if ((symbolDataTypes & Vector.CANalyzer.Panels.Common.SymbolDataTypes.FloatingPoint) == Vector.CANalyzer.Panels.Common.SymbolDataTypes.FloatingPoint)
         {
           Options.VisibleSignalDataTypes |= SignalDataTypes.Float;
           Options.VisibleEnvVarDataTypes |= EnvVarDataTypes.Float;
@@ -164,7 +163,7 @@ namespace Vector.CANalyzer.Panels
           Options.VisibleFunctionBusVEDataTypes |= FunctionBusVEDataTypes.Value;
           Options.VisibleDiagnosticsParameterDataTypes |= DiagnosticsParameterDataTypes.Float;
         }
-        if (((symbolDataTypes & Vector.CANalyzer.Panels.Common.SymbolDataTypes.String) & Vector.CANalyzer.Panels.Common.SymbolDataTypes.String) == Vector.CANalyzer.Panels.Common.SymbolDataTypes.String)
+        if ((symbolDataTypes & Vector.CANalyzer.Panels.Common.SymbolDataTypes.String) == Vector.CANalyzer.Panels.Common.SymbolDataTypes.String)
         {
           Options.VisibleSignalDataTypes |= SignalDataTypes.String;
           Options.VisibleEnvVarDataTypes |= EnvVarDataTypes.String;
@@ -174,13 +173,13 @@ namespace Vector.CANalyzer.Panels
         }
         // Data has no signal or environment variable equivalent, so those masks are left
         // unchanged.
-        if (((symbolDataTypes & Vector.CANalyzer.Panels.Common.SymbolDataTypes.Data) & Vector.CANalyzer.Panels.Common.SymbolDataTypes.Data) == Vector.CANalyzer.Panels.Common.SymbolDataTypes.Data)
+        if ((symbolDataTypes & Vector.CANalyzer.Panels.Common.SymbolDataTypes.Data) == Vector.CANalyzer.Panels.Common.SymbolDataTypes.Data)
         {
           Options.VisibleSysVarDataTypes |= SysVarDataTypes.Data;
           Options.VisibleFunctionBusVEDataTypes |= FunctionBusVEDataTypes.Data;
           Options.VisibleDiagnosticsParameterDataTypes |= DiagnosticsParameterDataTypes.Data;
         }
-        if (((symbolDataTypes & Vector.CANalyzer.Panels.Common.SymbolDataTypes.Table) & Vector.CANalyzer.Panels.Common.SymbolDataTypes.Table) == Vector.CANalyzer.Panels.Common.SymbolDataTypes.Table)
+        if ((symbolDataTypes & Vector.CANalyzer.Panels.Common.SymbolDataTypes.Table) == Vector.CANalyzer.Panels.Common.SymbolDataTypes.Table)
         {
           Options.VisibleSysVarDataTypes |= SysVarDataTypes.Table;
           Options.VisibleFunctionBusVEDataTypes |= FunctionBusVEDataTypes.Data;
@@ -188,7 +187,7 @@ namespace Vector.CANalyzer.Panels
         }
         // Boolean environment variables appear under Physical, and Boolean function-bus values
         // appear under Enum, not under a Boolean type.
-        if (((symbolDataTypes & Vector.CANalyzer.Panels.Common.SymbolDataTypes.Boolean) & Vector.CANalyzer.Panels.Common.SymbolDataTypes.Boolean) == Vector.CANalyzer.Panels.Common.SymbolDataTypes.Boolean)
+        if ((symbolDataTypes & Vector.CANalyzer.Panels.Common.SymbolDataTypes.Boolean) == Vector.CANalyzer.Panels.Common.SymbolDataTypes.Boolean)
         {
           Options.VisibleSignalDataTypes |= SignalDataTypes.Boolean;
           Options.VisibleEnvVarDataTypes |= EnvVarDataTypes.Physical;
@@ -196,13 +195,13 @@ namespace Vector.CANalyzer.Panels
           Options.VisibleFunctionBusVEDataTypes |= FunctionBusVEDataTypes.Enum;
           Options.VisibleDiagnosticsParameterDataTypes |= DiagnosticsParameterDataTypes.Bool;
         }
-        if (((symbolDataTypes & Vector.CANalyzer.Panels.Common.SymbolDataTypes.ErrorInfo) & Vector.CANalyzer.Panels.Common.SymbolDataTypes.ErrorInfo) == Vector.CANalyzer.Panels.Common.SymbolDataTypes.ErrorInfo)
+        if ((symbolDataTypes & Vector.CANalyzer.Panels.Common.SymbolDataTypes.ErrorInfo) == Vector.CANalyzer.Panels.Common.SymbolDataTypes.ErrorInfo)
         {
           Options.VisibleSysVarDataTypes |= SysVarDataTypes.ErrorInfo;
           Options.VisibleFunctionBusVEDataTypes |= FunctionBusVEDataTypes.Enum;
           Options.VisibleDiagnosticsParameterDataTypes |= DiagnosticsParameterDataTypes.ErrorInfo;
         }
-        if (((symbolDataTypes & Vector.CANalyzer.Panels.Common.SymbolDataTypes.Timestamp) & Vector.CANalyzer.Panels.Common.SymbolDataTypes.Timestamp) == Vector.CANalyzer.Panels.Common.SymbolDataTypes.Timestamp)
+        if ((symbolDataTypes & Vector.CANalyzer.Panels.Common.SymbolDataTypes.Timestamp) == Vector.CANalyzer.Panels.Common.SymbolDataTypes.Timestamp)
         {
           Options.VisibleSysVarDataTypes |= SysVarDataTypes.Timestamp;
           Options.VisibleFunctionBusVEDataTypes |= FunctionBusVEDataTypes.Enum;
@@ -211,7 +210,7 @@ namespace Vector.CANalyzer.Panels
           // remain set across later calls to FilterItems.
           Options.VisibleFBTimestampTypes |= FBTimestampTypes.ServiceEnter | FBTimestampTypes.ServiceTerminate | FBTimestampTypes.TaskInputVCALC | FBTimestampTypes.TaskOutputVCALC;
         }
-        if (((symbolDataTypes & Vector.CANalyzer.Panels.Common.SymbolDataTypes.Health) & Vector.CANalyzer.Panels.Common.SymbolDataTypes.Health) == Vector.CANalyzer.Panels.Common.SymbolDataTypes.Health)
+        if ((symbolDataTypes & Vector.CANalyzer.Panels.Common.SymbolDataTypes.Health) == Vector.CANalyzer.Panels.Common.SymbolDataTypes.Health)
         {
           Options.VisibleSysVarDataTypes |= SysVarDataTypes.Health;
           Options.VisibleFunctionBusVEDataTypes |= FunctionBusVEDataTypes.Enum;
