@@ -389,12 +389,11 @@ namespace Vector.CANalyzer.Panels.Common
                         case SymbolFBVEType.Array:        fbVEType = FBSymbolVeType.Array;        break;
                     }
 
-                    string[] fullNameSplitted = { string.Empty };
                     symbolType = SymbolTypes.FunctionVariable;
                     symbolName = astrNames[astrNames.Length - 1];
                     // A '#' splits the last name part into a symbol name and a message name. For
                     // example, "Var#Elem" gives symbol "Var" and message "Elem".
-                    fullNameSplitted = symbolName.Split('#');
+                    string[] fullNameSplitted = symbolName.Split('#');
                     if (fullNameSplitted.Length > 1)
                     {
                         symbolName = fullNameSplitted[0];

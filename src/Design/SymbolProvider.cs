@@ -65,7 +65,7 @@ namespace Vector.CANalyzer.Panels.Design
             {
                 m_SymbolSelection.Options.AllowDiagnosticsVariantEditing = true;
                 m_SymbolSelection.Options.VisibleBusTypes &= ~BusTypes.ANY_DIAG_BUS;
-                m_SymbolSelection.DialogApplied += new DialogAppliedEventHandler(m_SymbolSelection_FormApplied);
+                m_SymbolSelection.DialogApplied += new DialogAppliedEventHandler(m_SymbolSelection_DialogApplied);
                 m_SymbolSelection.HelpRequest += new EventHandler(m_SymbolSelection_HelpRequest);
             }
 
@@ -112,7 +112,7 @@ namespace Vector.CANalyzer.Panels.Design
             }
         }
 
-        void m_SymbolSelection_FormApplied(object sender, DialogAppliedEventArgs e)
+        void m_SymbolSelection_DialogApplied(object sender, DialogAppliedEventArgs e)
         {    
             if(sender is SymbolSelectionDialog)
             {
@@ -980,7 +980,6 @@ namespace Vector.CANalyzer.Panels.Design
             {
                 return;
             }
-            IApplicationSettingsService applicationSettingsService = ServiceContainer.Instance().ApplicationSettingsService;
             if (m_SymbolSelection != null)
             {
                 PopupList.Data.SymbolListDataProvider popupListProvider = GetPopupListProvider(controlTypeName, controlTypeWithPropertyName);
@@ -1025,7 +1024,6 @@ namespace Vector.CANalyzer.Panels.Design
         /// <returns></returns>
         public IList<string> ShowNodeDialog()
         {
-            IApplicationSettingsService applicationSettingsService = ServiceContainer.Instance().ApplicationSettingsService;
             if (m_SymbolSelection == null)
                 return null;
             // The Apply button and multi-selection are restored after the node dialog, because the
@@ -1048,13 +1046,9 @@ namespace Vector.CANalyzer.Panels.Design
             List<string> nodeCollection = new List<string>();
             foreach (SymbolSelectionItem item in m_SymbolSelection.SelectedItems)
             {
-                string nodeName = "";
-                string databaseName = "";
-                string networkName = "";
-                
-                networkName = item.NetworkName;
-                databaseName = item.DatabaseName;
-                nodeName = item.NodeName;
+                string networkName = item.NetworkName;
+                string databaseName = item.DatabaseName;
+                string nodeName = item.NodeName;
 
                 if (networkName == "")
                 {
@@ -2319,8 +2313,7 @@ namespace Vector.CANalyzer.Panels.Design
                 // A null frame comes from a failed lookup and is skipped.
                 if (frame == null)
                     continue;
-                List<SymbolConfiguration> tempConfigList = new List<SymbolConfiguration>();
-                tempConfigList = ExtractSignalConfigsForOneFramePDU(frame, msgConfig, frame.Name);
+                List<SymbolConfiguration> tempConfigList = ExtractSignalConfigsForOneFramePDU(frame, msgConfig, frame.Name);
                 foreach (SymbolConfiguration configForFramePDU in tempConfigList)
                 {
                     configList.Add(configForFramePDU);
@@ -2686,9 +2679,7 @@ namespace Vector.CANalyzer.Panels.Design
             IDBNetwork iDBNetwork = GetNetwork(databaseName, networkName, channelName);
             if (iDBNetwork != null)
             {
-                IFrameOrPDU tempFrameOrPDU = null;
-                
-                tempFrameOrPDU = iDBNetwork.FrameOrPDUs.GetFrameOrPDUByName(messageName);
+                IFrameOrPDU tempFrameOrPDU = iDBNetwork.FrameOrPDUs.GetFrameOrPDUByName(messageName);
                 if (tempFrameOrPDU != null)
                 {
                     // An empty node name accepts the frame. Otherwise the node has to appear among
@@ -2700,8 +2691,7 @@ namespace Vector.CANalyzer.Panels.Design
                     else
                     {
                         // need check for node name
-                        INode node = null;
-                        node = tempFrameOrPDU.TxNodes.GetNodeByName(nodeName);
+                        INode node = tempFrameOrPDU.TxNodes.GetNodeByName(nodeName);
                         if (node != null)
                         {
                             frameOrPDU = tempFrameOrPDU;
@@ -4091,7 +4081,7 @@ namespace Vector.CANalyzer.Panels.Design
             RemoveDatabases();
             if (m_SymbolSelection != null)
             {
-                m_SymbolSelection.DialogApplied -= new DialogAppliedEventHandler(m_SymbolSelection_FormApplied);
+                m_SymbolSelection.DialogApplied -= new DialogAppliedEventHandler(m_SymbolSelection_DialogApplied);
                 m_SymbolSelection.HelpRequest -= new EventHandler(m_SymbolSelection_HelpRequest);
             }
             m_DBLibAccess.Dispose();
