@@ -13,9 +13,9 @@ using SelectionSymbolTypes = Vector.SymbolSelection.Controls.SymbolTypes;
 namespace Tests
 {
     /// <summary>
-    /// One test for each job of the symbol provider, through the provider as a host uses it.
+    /// One test for each use of the symbol provider, through the provider as a host uses it.
     /// </summary>
-    public class JobTests
+    public class UsageTests
     {
         [Fact]
         public void LoadsAndRemovesTheSources()
